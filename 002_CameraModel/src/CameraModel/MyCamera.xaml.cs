@@ -15,7 +15,7 @@ namespace MyJourney.Camera
 {
     public partial class MyCamera : UserControl, IDisposable
     {
-        public static readonly DependencyProperty CaptureTypeProperty =  DependencyProperty.Register("CaputerType", typeof(CaptureType), typeof(MyCamera), 
+        public static readonly DependencyProperty CaptureTypeProperty =  DependencyProperty.Register("CaptureType", typeof(CaptureType), typeof(MyCamera), 
             new PropertyMetadata(CaptureType.Off, OnCaptureTypePropertyChanged));
 
         public event EventHandler<PhotoCapturedEventArgs> PhotoCaptured;

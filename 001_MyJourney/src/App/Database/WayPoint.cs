@@ -5,7 +5,7 @@ using System.ComponentModel;
 
 namespace MyJourney.App.Database
 {
-  public enum WayPointMediaType { Photo, Video };
+  public enum WayPointMediaType { Image, Video };
 
   [Table(Name = "WayPoints")]
   public class WayPoint : INotifyPropertyChanged, INotifyPropertyChanging, IGeoPositional

@@ -9,10 +9,6 @@ using System.Collections.ObjectModel;
 
 namespace MyJourney.App
 {
-    public interface IGeoPositional
-    {
-        GeoCoordinate Location { get; }
-    }
     public abstract class GeoPositionBasedObject : System.ComponentModel.INotifyPropertyChanged, System.ComponentModel.INotifyPropertyChanging, IGeoPositional
     {
         GeoCoordinate _location = null;

@@ -43,7 +43,7 @@ namespace MyJourney.App
             PhoneApplicationService.Current.State["CaptureType"] = this.cam.CaptureType;
 
             // Stop the capture preview
-            this.cam.CaptureType = CaptureType.None;
+            this.cam.CaptureType = CaptureType.Off;
         }
 
         protected override void OnNavigatedTo(NavigationEventArgs e)
@@ -52,7 +52,7 @@ namespace MyJourney.App
 
             if (!PhoneApplicationService.Current.State.Keys.Contains("CaptureType"))
             {
-                this.cam.CaptureType = CaptureType.PhotoCapture;
+                this.cam.CaptureType = CaptureType.Photo;
             }
             else
             {

@@ -9,10 +9,8 @@ using Microsoft.Phone.Controls;
 using System.Windows.Media.Effects;
 using System.Windows.Threading;
 using System.Device.Location;
-using MyJourney.App.ViewModel;
 using Microsoft.Phone.Controls.Maps;
 using MyJourney.App.Database;
-using MyJourney.App.Strings;
 using Microsoft.Phone.Tasks;
 
 

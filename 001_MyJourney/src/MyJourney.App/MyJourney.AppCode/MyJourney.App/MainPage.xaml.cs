@@ -17,7 +17,6 @@ using Microsoft.Phone.Controls.Maps.Core;
 using Microsoft.Phone.Shell;
 using MyJourney.App.Content;
 using MyJourney.App.Database;
-using WindowsPhone.Recipes;
 
 namespace MyJourney.App
 {

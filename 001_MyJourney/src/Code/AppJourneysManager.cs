@@ -195,7 +195,7 @@ namespace MyJourney.App
                 var fileNames = (from wp in wps select wp.FileName).ToList();
 
                 var diff = picNames.Except(fileNames).ToList();
-                var common = fileNames.Intersect(diff).ToList();
+                var common = fileNames.Except(picNames).ToList();
 
                 foreach (string picName in common)
                 {
@@ -359,7 +359,6 @@ namespace MyJourney.App
             if (wp.JourneyID != Guid.Empty)
             {
                 jny = _journeys.Single(j => ((Journey)j).ID == wp.JourneyID) as Journey;
-                jny.WayPoints.Remove(wp);
             }
             _waypoints.Remove(wp);
             Storage.DeleteWaypoint(wp, jny);

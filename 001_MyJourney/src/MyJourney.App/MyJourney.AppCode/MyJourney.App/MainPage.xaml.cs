@@ -459,6 +459,7 @@ namespace MyJourney.App
             (bar.Buttons[0] as ApplicationBarIconButton).Text = Strings.MyLocation;
             (bar.Buttons[1] as ApplicationBarIconButton).Text = Strings.Shot;
             (bar.MenuItems[0] as ApplicationBarMenuItem).Text = Strings.ChangeMap;
+            (bar.MenuItems[1] as ApplicationBarMenuItem).Text = Strings.NewTrack;
 
             bar = Resources["appBarTracking"] as ApplicationBar;
             (bar.Buttons[0] as ApplicationBarIconButton).Text = Strings.MyLocation;
@@ -477,19 +478,19 @@ namespace MyJourney.App
             bar = Resources["appBarWaypointClusterSelected"] as ApplicationBar;
             (bar.Buttons[0] as ApplicationBarIconButton).Text = Strings.Location;
             (bar.Buttons[1] as ApplicationBarIconButton).Text = Strings.MyLocation;
-            (bar.Buttons[1] as ApplicationBarIconButton).Text = Strings.Shot;
+            (bar.Buttons[2] as ApplicationBarIconButton).Text = Strings.Shot;
             (bar.MenuItems[0] as ApplicationBarMenuItem).Text = Strings.ChangeMap;
 
             bar = Resources["appBarPhotoSelected"] as ApplicationBar;
             (bar.Buttons[0] as ApplicationBarIconButton).Text = Strings.Location;
             (bar.Buttons[1] as ApplicationBarIconButton).Text = Strings.MyLocation;
-            (bar.Buttons[1] as ApplicationBarIconButton).Text = Strings.Shot;
+            (bar.Buttons[2] as ApplicationBarIconButton).Text = Strings.Shot;
             (bar.MenuItems[0] as ApplicationBarMenuItem).Text = Strings.ChangeMap;
 
             bar = Resources["appBarVideoSelected"] as ApplicationBar;
             (bar.Buttons[0] as ApplicationBarIconButton).Text = Strings.Location;
             (bar.Buttons[1] as ApplicationBarIconButton).Text = Strings.MyLocation;
-            (bar.Buttons[1] as ApplicationBarIconButton).Text = Strings.Shot;
+            (bar.Buttons[2] as ApplicationBarIconButton).Text = Strings.Shot;
             (bar.MenuItems[0] as ApplicationBarMenuItem).Text = Strings.ChangeMap;
             (bar.MenuItems[1] as ApplicationBarMenuItem).Text = Strings.DeleteVideo;
         }

@@ -33,7 +33,6 @@ namespace Microsoft.Devices
 
     public class PhotoCamera : IDisposable
     {
-        public FlashMode FlashMode { get; set; }
         public bool IsFocusSupported { get { return false; } }
 
         public event EventHandler<CameraOperationCompletedEventArgs> Initialized;

@@ -29,10 +29,6 @@ namespace Microsoft.Phone.Controls.Maps
 
     public class AerialMode : MercatorMode
     {
-        public AerialMode()
-        {
-        }
-
         public AerialMode(bool labels)
         {
         }

@@ -151,9 +151,6 @@ namespace Microsoft.Phone.Shell
 
         public IDictionary<string, object> State { get { return _state; } }
         public IdleDetectionMode UserIdleDetectionMode { get; set; }
-
-        public event EventHandler<ActivatedEventArgs> Activated;
-        public event EventHandler<DeactivatedEventArgs> Deactivated;
     }
 
     public interface IApplicationBar
@@ -174,13 +171,10 @@ namespace Microsoft.Phone.Shell
     public class ApplicationBarMenuItem
     {
         public string Text { get; set; }
-
-        public event EventHandler Click;
     }
 
     public class ApplicationBarIconButton : ApplicationBarMenuItem
     {
-        public Uri IconUri { get; set; }
     }
 }
 
@@ -192,8 +186,6 @@ namespace Coding4Fun.Phone.Controls
 
     public class RoundToggleButton : ContentControl
     {
-        public event RoutedEventHandler Checked;
-        public event RoutedEventHandler Unchecked;
     }
 
     public class ChatBubbleTextBox : TextBox

@@ -45,14 +45,12 @@ namespace System.Windows
 
     public class DependencyPropertyChangedEventArgs : EventArgs
     {
-        internal DependencyPropertyChangedEventArgs(DependencyProperty property, object oldValue, object newValue)
+        internal DependencyPropertyChangedEventArgs(object oldValue, object newValue)
         {
-            Property = property;
             OldValue = oldValue;
             NewValue = newValue;
         }
 
-        public DependencyProperty Property { get; private set; }
         public object OldValue { get; private set; }
         public object NewValue { get; private set; }
     }
@@ -87,7 +85,7 @@ namespace System.Windows
         {
             if (!Equals(oldValue, newValue) && dp.Metadata.PropertyChangedCallback != null)
             {
-                dp.Metadata.PropertyChangedCallback(this, new DependencyPropertyChangedEventArgs(dp, oldValue, newValue));
+                dp.Metadata.PropertyChangedCallback(this, new DependencyPropertyChangedEventArgs(oldValue, newValue));
             }
         }
     }
@@ -105,7 +103,6 @@ namespace System.Windows
     public class ApplicationUnhandledExceptionEventArgs : EventArgs
     {
         public Exception ExceptionObject { get; set; }
-        public bool Handled { get; set; }
     }
 
     public class Application
@@ -113,14 +110,11 @@ namespace System.Windows
         public Application()
         {
             Current = this;
-            Resources = new ResourceDictionary();
         }
 
         public static Application Current { get; private set; }
 
         public UIElement RootVisual { get; set; }
-
-        public ResourceDictionary Resources { get; set; }
 
         public event EventHandler<ApplicationUnhandledExceptionEventArgs> UnhandledException;
 
@@ -144,7 +138,6 @@ namespace System.Windows
 
     public class ExceptionRoutedEventArgs : RoutedEventArgs
     {
-        public Exception ErrorException { get; set; }
     }
 
     public class ResourceDictionary
@@ -174,10 +167,7 @@ namespace System.Windows
     {
         public PropertyPath(string path)
         {
-            Path = path;
         }
-
-        public string Path { get; private set; }
     }
 
     public struct Point
@@ -220,7 +210,6 @@ namespace System.Windows
     public class UIElement : DependencyObject
     {
         public Visibility Visibility { get; set; }
-        public double Opacity { get; set; }
         public bool IsHitTestVisible { get; set; }
         public Transform RenderTransform { get; set; }
 
@@ -237,7 +226,6 @@ namespace System.Windows
             Height = double.NaN;
         }
 
-        public string Name { get; set; }
         public DependencyObject Parent { get; internal set; }
         public ResourceDictionary Resources { get; set; }
         public double Width { get; set; }
@@ -267,7 +255,6 @@ namespace System.Windows
 
     public class VisualStateGroup : DependencyObject
     {
-        public string Name { get; set; }
     }
 
     public static class VisualStateManager

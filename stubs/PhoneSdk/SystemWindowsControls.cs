@@ -78,8 +78,6 @@ namespace System.Windows.Controls
 
     public class TextBox : Control
     {
-        public string Text { get; set; }
-
         public event TextChangedEventHandler TextChanged;
     }
 
@@ -120,12 +118,7 @@ namespace System.Windows.Controls
     {
         public SelectionChangedEventArgs(IList removedItems, IList addedItems)
         {
-            RemovedItems = removedItems;
-            AddedItems = addedItems;
         }
-
-        public IList RemovedItems { get; private set; }
-        public IList AddedItems { get; private set; }
     }
 
     public class ItemCollection : ObservableCollection<object>

@@ -60,7 +60,8 @@ namespace MyJourney.App.Tests
             Assert.Equal(JourneysManagmentMode.Trackings, manager.ManagmentMode);
             Assert.Same(journey, manager.CurrentJourney);
             Assert.Contains(journey, manager.Journeys);
-            Assert.Equal(new GeoCoordinate(31.20, 121.40), journey.Points.Single().Location());
+            TrackPoint first = journey.Points.Single();
+            Assert.Equal(new GeoCoordinate(31.20, 121.40), new GeoCoordinate(first.Latitude, first.Longitude));
 
             manager.GPSWatcher.ReportPosition(new GeoCoordinate(31.25, 121.45));
             manager.GPSWatcher.ReportPosition(new GeoCoordinate(31.30, 121.35));
@@ -132,14 +133,6 @@ namespace MyJourney.App.Tests
             Assert.Empty(manager.Storage.TrackPoints);
             Assert.Same(wp, manager.Storage.WayPoints.Single());
             Assert.Equal(Guid.Empty, wp.JourneyID);
-        }
-    }
-
-    static class TrackPointExtensions
-    {
-        public static GeoCoordinate Location(this TrackPoint p)
-        {
-            return new GeoCoordinate(p.Latitude, p.Longitude, p.Altitude);
         }
     }
 }

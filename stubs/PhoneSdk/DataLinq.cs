@@ -206,16 +206,16 @@ namespace System.Data.Linq
             Dictionary<Type, IList> database;
             lock (Databases)
                 database = Databases[_connection];
-            foreach (IList rows in database.Values.ToList())
+            foreach (KeyValuePair<Type, IList> table in database.ToList())
             {
-                foreach (object entity in rows.Cast<object>().ToList())
+                foreach (PropertyInfo property in table.Key.GetProperties())
                 {
-                    foreach (PropertyInfo property in entity.GetType().GetProperties())
+                    Type type = property.PropertyType;
+                    if (!type.IsGenericType || type.GetGenericTypeDefinition() != typeof(EntitySet<>))
+                        continue;
+                    IList children = Rows(type.GetGenericArguments()[0]);
+                    foreach (object entity in table.Value.Cast<object>().ToList())
                     {
-                        Type type = property.PropertyType;
-                        if (!type.IsGenericType || type.GetGenericTypeDefinition() != typeof(EntitySet<>))
-                            continue;
-                        IList children = Rows(type.GetGenericArguments()[0]);
                         foreach (object child in (IEnumerable)property.GetValue(entity))
                         {
                             if (!children.Contains(child) && !_deleted.Contains(child))

@@ -84,8 +84,8 @@ namespace Microsoft.Phone.Controls.Maps
         /// <summary>Centres the view on the rectangle, at the highest zoom level that shows all of it.</summary>
         public void SetView(LocationRect boundingRectangle)
         {
-            Point nw = Project(new GeoCoordinate(boundingRectangle.North, boundingRectangle.West), 1);
-            Point se = Project(new GeoCoordinate(boundingRectangle.South, boundingRectangle.East), 1);
+            Point nw = Project(new GeoCoordinate(boundingRectangle.North, boundingRectangle.West), TileSize);
+            Point se = Project(new GeoCoordinate(boundingRectangle.South, boundingRectangle.East), TileSize);
             Center = new GeoCoordinate((boundingRectangle.North + boundingRectangle.South) / 2,
                 (boundingRectangle.West + boundingRectangle.East) / 2);
             double zoom = Math.Min(Math.Log(ActualWidth / (se.X - nw.X), 2), Math.Log(ActualHeight / (se.Y - nw.Y), 2));

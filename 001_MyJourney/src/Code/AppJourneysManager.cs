@@ -59,7 +59,7 @@ namespace MyJourney.App
                 UpdateWaypointsFromMediaLibrary();
                 LoadJourneys();
                 _isLoaded = true;
-                OnManagmentModeChanged();
+                Deployment.Current.Dispatcher.BeginInvoke(() => OnManagmentModeChanged());
                 if (LoadingEnd != null) this.LoadingEnd(this, new EventArgs());
                 PhoneApplicationService.Current.UserIdleDetectionMode = IdleDetectionMode.Enabled;
             };

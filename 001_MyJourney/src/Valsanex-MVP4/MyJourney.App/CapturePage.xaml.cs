@@ -104,6 +104,16 @@ namespace MyJourney.App
                 });
         }
 
+        private void photo_Click(object sender, EventArgs e)
+        {
+            cam.CaptureType = CaptureType.Photo;
+        }
+
+        private void video_Click(object sender, EventArgs e)
+        {
+            cam.CaptureType = CaptureType.Video;
+        }
+
         private void AddWayPoint(WayPoint wp)
         {
             (Application.Current as App).JourneysManager.AddWaypoint(wp);

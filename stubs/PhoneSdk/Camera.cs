@@ -88,6 +88,7 @@ namespace System.Windows.Media
 
     public class CaptureImageCompletedEventArgs : EventArgs
     {
+        public Exception Error { get; set; }
         public WriteableBitmap Result { get; set; }
     }
 

@@ -200,10 +200,16 @@ namespace MyJourney.Camera
                     this.captureSource.CaptureImageAsync();
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                if (!this.isRecording)
+                {
+                    this.tmRecording.Stop();
+                    this._sbRecording.Stop();
+                }
                 this.Dispatcher.BeginInvoke(() =>
                 {
+                    MessageBox.Show(ex.Message);
                 });
             }
             finally
@@ -214,9 +220,10 @@ namespace MyJourney.Camera
 
         void captureVideoThumbnailImageCompleted(object sender, CaptureImageCompletedEventArgs e)
         {
-            this.captureSource.CaptureImageCompleted -= captureVideoThumbnailImageCompleted;
+            ((CaptureSource)sender).CaptureImageCompleted -= captureVideoThumbnailImageCompleted;
 
-            this.NotifyVideoCaptureStarted(fileSink.IsolatedStorageFileName,e.Result);
+            if (e.Error == null && fileSink != null)
+                this.NotifyVideoCaptureStarted(fileSink.IsolatedStorageFileName,e.Result);
         }
         private void StopVideoRecording()
         {
@@ -255,6 +262,8 @@ namespace MyJourney.Camera
         {
             if (captureSource != null)
             {
+                if (isRecording)
+                    StopVideoRecording();
                 if (captureSource.VideoCaptureDevice != null && captureSource.State == CaptureState.Started)
                 {
                     captureSource.Stop();
@@ -314,6 +323,7 @@ namespace MyJourney.Camera
 
                 this.photoCamera.Dispose();
                 this.photoCamera = null;
+                this.isCaputring = false;
 
                 this.liveVideoBrush = null;
             }
@@ -379,7 +389,15 @@ namespace MyJourney.Camera
                 if (!this.isCaputring)
                 {
                     this.isCaputring = true;
-                    photoCamera.CaptureImage();
+                    try
+                    {
+                        photoCamera.CaptureImage();
+                    }
+                    catch (InvalidOperationException)
+                    {
+                        // the camera is not initialized yet: this press takes no photo
+                        this.isCaputring = false;
+                    }
                 }
             }
 
@@ -410,6 +428,7 @@ namespace MyJourney.Camera
             {
                 pic = library.SavePictureToCameraRoll(filename, e.ImageStream);
             }
+            e.ImageStream.Close();
 
             this.NotifyPhotoCaptured(pic);
         }

@@ -52,6 +52,15 @@ namespace MyJourney.App.Tests
         }
 
         [Fact]
+        public void TheWaypointPanelTakesPopupHandlersBeforeItsTemplateIsApplied()
+        {
+            var panel = new WaypointPanel();
+            EventHandler handler = (s, e) => { };
+
+            Assert.Null(Record.Exception(() => { panel.PopupOpend += handler; panel.PopupClosed += handler; }));
+        }
+
+        [Fact]
         public void TheLocatorFollowsTheGPSFixAndItsCourse()
         {
             var gps = new GeoCoordinateWatcher(GeoPositionAccuracy.High);

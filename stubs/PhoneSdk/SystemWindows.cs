@@ -236,6 +236,7 @@ namespace System.Windows
         public double ActualHeight { get { return double.IsNaN(Height) ? 0 : Height; } }
 
         public event RoutedEventHandler Loaded;
+        public event RoutedEventHandler Unloaded;
 
         /// <summary>Finds nothing: no XAML is loaded here.</summary>
         public object FindName(string name)

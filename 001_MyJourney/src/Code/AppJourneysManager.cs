@@ -187,7 +187,7 @@ namespace MyJourney.App
         }
         private void UpdateWaypointsFromMediaLibrary()
         {
-            MediaLibrary ml = new MediaLibrary();
+            using (MediaLibrary ml = new MediaLibrary())
             using (PictureCollection pc = ml.Pictures)
             {
                 var wps = Storage.ImageWaypoints;
@@ -209,7 +209,9 @@ namespace MyJourney.App
                     var photos = pc.Where(p => p.Name == picName);
                     if (photos.Count() > 1)
                         continue;
-                    JpegInfo inf = ExifReader.ReadJpeg(photos.First().GetImage(), photos.First().Name);
+                    JpegInfo inf;
+                    using (Stream image = photos.First().GetImage())
+                        inf = ExifReader.ReadJpeg(image, photos.First().Name);
                     WayPoint wp = new WayPoint
                     {
                         FileName = photos.First().Name,
@@ -222,7 +224,8 @@ namespace MyJourney.App
                     using (Stream thumbnailData = photos.First().GetThumbnail())
                     {
                         byte[] buff = new byte[thumbnailData.Length];
-                        thumbnailData.Read(buff, 0, (int)(thumbnailData.Length));
+                        for (int read = 0, n = 1; read < buff.Length && n > 0; read += n)
+                            n = thumbnailData.Read(buff, read, buff.Length - read);
                         wp.Thumbnail = buff;
                         Storage.WayPoints.InsertOnSubmit(wp);
                     }
@@ -232,7 +235,6 @@ namespace MyJourney.App
                 }
                 Storage.SubmitChanges();
             }
-            ml.Dispose();
             _waypoints.Clear();
             var q = from wp in Storage.WayPoints orderby wp.TimeStamp descending select wp;
             foreach (var wp in q)
@@ -246,7 +248,7 @@ namespace MyJourney.App
         {
             if (!_gpsWatcher.TryStart(false, TimeSpan.FromMinutes(2)))
             {
-                MessageBox.Show("Start gps failed!");
+                Deployment.Current.Dispatcher.BeginInvoke(() => MessageBox.Show("Start gps failed!"));
             }
         }
         protected void DeactiveGPS()

@@ -15,16 +15,8 @@ namespace MyJourney.App
     {
         public event EventHandler<WaypointDetailShownEventArgs> WaypointDetailShown;
         public event EventHandler WaypointDetailHide;
-        public event EventHandler PopupOpend
-        {
-            add { _popup.PopupOpened += value; }
-            remove { _popup.PopupOpened -= value; }
-        }
-        public event EventHandler PopupClosed
-        {
-            add { _popup.PopupClosed += value; }
-            remove { _popup.PopupClosed -= value; }
-        }
+        public event EventHandler PopupOpend;
+        public event EventHandler PopupClosed;
 
         public static readonly DependencyProperty WayPointProperty =
             DependencyProperty.Register("WayPoint", typeof(IGeoPositional), typeof(WaypointPanel), new PropertyMetadata(null, new PropertyChangedCallback(OnWayPointPropertyChanged)));
@@ -33,6 +25,7 @@ namespace MyJourney.App
         {
             this.DefaultStyleKey = typeof(WaypointPanel);
             this.Loaded += new RoutedEventHandler(WaypointPanel_Loaded);
+            this.Unloaded += new RoutedEventHandler(WaypointPanel_Unloaded);
         }
 
         void WaypointPanel_Loaded(object sender, RoutedEventArgs e)
@@ -41,6 +34,14 @@ namespace MyJourney.App
                       Application.Current.RootVisual as PhoneApplicationFrame;
             phoneAppFrame.BackKeyPress += new EventHandler<System.ComponentModel.CancelEventArgs>(BackKeyPress);
             _waypointsGrid.SelectionChanged += new System.Windows.Controls.SelectionChangedEventHandler(waypointGrid_SelectionChanged);
+        }
+
+        void WaypointPanel_Unloaded(object sender, RoutedEventArgs e)
+        {
+            PhoneApplicationFrame phoneAppFrame =
+                      Application.Current.RootVisual as PhoneApplicationFrame;
+            phoneAppFrame.BackKeyPress -= new EventHandler<System.ComponentModel.CancelEventArgs>(BackKeyPress);
+            _waypointsGrid.SelectionChanged -= new System.Windows.Controls.SelectionChangedEventHandler(waypointGrid_SelectionChanged);
         }
 
         void BackKeyPress(object sender, System.ComponentModel.CancelEventArgs e)
@@ -60,6 +61,8 @@ namespace MyJourney.App
         {
             base.OnApplyTemplate();
             _popup = this.GetTemplateChild("popup") as PopupPanel;
+            _popup.PopupOpened += (s, e) => { if (PopupOpend != null) PopupOpend(s, e); };
+            _popup.PopupClosed += (s, e) => { if (PopupClosed != null) PopupClosed(s, e); };
             _waypointsGrid = this.GetTemplateChild("waypointGrid") as System.Windows.Controls.ListBox;
             _waypointViwer = this.GetTemplateChild("waypointViwer") as WaypointViewer;
             _stHideDetailViewer = this.GetTemplateChild("HideWaypointViewer") as Storyboard;
@@ -136,6 +139,7 @@ namespace MyJourney.App
             if (_waypointViwer.WayPoint != null)
             {
                 App app = Application.Current as App;
+                _waypointViwer.videoViewer.ReleaseStream();
                 app.JourneysManager.DeleteWaypoint(_waypointViwer.WayPoint);
                 this._waypointsGrid.SelectedItem = null;
             }

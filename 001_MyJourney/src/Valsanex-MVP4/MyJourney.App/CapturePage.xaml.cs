@@ -92,11 +92,14 @@ namespace MyJourney.App
                             };
 
                     // save the thumbnail into isolatestorage
-                    Stream thumbstream = e.Picture.GetThumbnail();
-                    byte[] bytes = new byte[thumbstream.Length];
-                    thumbstream.Read(bytes, 0, (int)thumbstream.Length);
+                    using (Stream thumbstream = e.Picture.GetThumbnail())
+                    {
+                        byte[] bytes = new byte[thumbstream.Length];
+                        for (int read = 0, n = 1; read < bytes.Length && n > 0; read += n)
+                            n = thumbstream.Read(bytes, read, bytes.Length - read);
 
-                    wayPoint.Thumbnail = bytes;
+                        wayPoint.Thumbnail = bytes;
+                    }
 
                     e.Picture.Dispose();
 

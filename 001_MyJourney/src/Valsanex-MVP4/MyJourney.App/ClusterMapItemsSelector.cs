@@ -39,6 +39,7 @@ namespace MyJourney.App
 
         void ClusterMapItemsSelector_Loaded(object sender, RoutedEventArgs e)
         {
+            ParentMap.ViewChangeEnd -= new EventHandler<MapEventArgs>(ParentMap_ViewChangeEnd);
             ParentMap.ViewChangeEnd +=
                 new EventHandler<MapEventArgs>(ParentMap_ViewChangeEnd);
         }

@@ -19,6 +19,7 @@ namespace MyJourney.App
         TextBlock _txt;
         ProgressBar _slider;
         GestureListener _gestureListener;
+        Stream _videoStream;
 
         public VideoPlayer()
         {
@@ -83,7 +84,7 @@ namespace MyJourney.App
                 newPos += TimeSpan.FromMilliseconds(e.HorizontalChange * 10);
                 if (newPos < VideoPlayer.Position0)
                     newPos = VideoPlayer.Position0;
-                else if (newPos > _video.NaturalDuration.TimeSpan)
+                else if (_video.NaturalDuration.HasTimeSpan && newPos > _video.NaturalDuration.TimeSpan)
                     newPos = _video.NaturalDuration.TimeSpan;
 
                 _video.Position = newPos;
@@ -145,11 +146,17 @@ namespace MyJourney.App
             this._thumbnail.Visibility = Visibility.Visible;
 
             _video.SetSource(videoStream);
+            _videoStream = videoStream;
         }
 
         public void ReleaseStream()
         {
             this._video.Stop();
+            if (_videoStream != null)
+            {
+                _videoStream.Dispose();
+                _videoStream = null;
+            }
         }
 
     }

@@ -59,11 +59,12 @@ namespace MyJourney.App
                         case WayPointMediaType.Image:
                             photoViewer.Visibility = System.Windows.Visibility.Visible;
                             MediaLibrary mediaLibrary = new MediaLibrary();
-                            Picture pic = mediaLibrary.Pictures.SingleOrDefault(p => p.Name == newWp.FileName);
+                            Picture pic = mediaLibrary.Pictures.FirstOrDefault(p => p.Name == newWp.FileName);
                             if (pic != null)
                             {
                                 BitmapImage bitmap = new BitmapImage();
-                                bitmap.SetSource(pic.GetImage());
+                                using (Stream image = pic.GetImage())
+                                    bitmap.SetSource(image);
                                 photoViewer.Source = bitmap;
                                 pic.Dispose();
 
@@ -79,8 +80,6 @@ namespace MyJourney.App
                                 MemoryStream ms = new MemoryStream(newWp.Thumbnail);
                                 videoViewer.SetSource(stream, ms);
                                 ms.Dispose();
-                                stream.Close();
-                                stream.Dispose();
                             }
                             break;
                     }
@@ -89,6 +88,7 @@ namespace MyJourney.App
 
         private void WaypointViewer_Loaded(object sender, RoutedEventArgs e)
         {
+            _descTxtBox.TextChanged -= new TextChangedEventHandler(_descTxtBox_TextChanged);
             _descTxtBox.TextChanged += new TextChangedEventHandler(_descTxtBox_TextChanged);
         }
 

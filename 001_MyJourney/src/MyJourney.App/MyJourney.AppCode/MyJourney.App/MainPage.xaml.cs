@@ -297,6 +297,7 @@ namespace MyJourney.App
 
         private void MainPage_Loaded(object sender, RoutedEventArgs e)
         {
+            this.Loaded -= new RoutedEventHandler(MainPage_Loaded);
             ShowPrivacy();
         }
 
@@ -637,7 +638,7 @@ namespace MyJourney.App
         /// </summary>
         public void FocusOnGPSLocation()
         {
-            if (JourneysManager.GPSWatcher.Position.Location != null)
+            if (!JourneysManager.GPSWatcher.Position.Location.IsUnknown)
             {
                 map.Center = JourneysManager.GPSWatcher.Position.Location;
                 map.ZoomLevel = 17;
@@ -677,7 +678,7 @@ namespace MyJourney.App
         private void MainPage_BackKeyPress(object sender, System.ComponentModel.CancelEventArgs e)
         {
             string text = Strings.QuestionQuitApp;
-            if (JourneysManager.IsTracking)
+            if (JourneysManager != null && JourneysManager.IsTracking)
             {// 如果正在记录活动,退出之前先询问是否关掉记录
                 text = Strings.QuestionQuitAppAndStopTracking;
             }

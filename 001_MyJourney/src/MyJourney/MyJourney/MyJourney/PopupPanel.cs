@@ -65,6 +65,8 @@ namespace MyJourney.App
         void PopupPanel_Loaded(object sender, RoutedEventArgs e)
         {
             InitUIState();
+            if (IsOpen)
+                ShowPopup();
 
             if (DesignerProperties.IsInDesignTool)
                 IsOpen = true;
@@ -146,6 +148,7 @@ namespace MyJourney.App
 
             // autoclosing fix
             var frame = Application.Current.RootVisual as PhoneApplicationFrame;
+            frame.BackKeyPress -= BackKeyPress;
             frame.BackKeyPress += BackKeyPress;
 
             _sbShow.Begin();

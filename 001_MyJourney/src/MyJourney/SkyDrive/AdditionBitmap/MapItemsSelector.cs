@@ -29,6 +29,7 @@ namespace MyJourney.App
 
         void MapItemsSelector_Loaded(object sender, RoutedEventArgs e)
         {
+            this.ParentMap.Tap -= new EventHandler<GestureEventArgs>(ParentMap_Tap);
             this.ParentMap.Tap += new EventHandler<GestureEventArgs>(ParentMap_Tap);
         }
 
@@ -89,12 +90,16 @@ namespace MyJourney.App
             switch (e.Action)
             {
                 case NotifyCollectionChangedAction.Remove:
+                case NotifyCollectionChangedAction.Replace:
                     {
                         if (e.OldItems.Contains(SelectedValue))
                         {
                             this.SelectedValue = null;
                         }
                     }
+                    break;
+                case NotifyCollectionChangedAction.Reset:
+                    this.SelectedValue = null;
                     break;
                 default:
                     break;

@@ -104,7 +104,7 @@ namespace MyJourney.App.Database
                 }
             }
         }
-        [Column(Storage = "JourneyID", DbType = "UniqueIdentifier NOT NULL")]
+        [Column(Storage = "_journeyID", DbType = "UniqueIdentifier NOT NULL")]
         public Guid JourneyID
         {
             get { return _journeyID; }
@@ -124,7 +124,7 @@ namespace MyJourney.App.Database
         }
         private System.Data.Linq.EntityRef<Journey> _journeys;
 
-        [Association(Name = "Point_Journey", Storage = "Journeys", ThisKey = "JourneyID",OtherKey = "ID",IsForeignKey = true)]
+        [Association(Name = "Point_Journey", Storage = "_journeys", ThisKey = "JourneyID",OtherKey = "ID",IsForeignKey = true)]
         public Journey Journeys
         {
             get

@@ -351,7 +351,7 @@ namespace MyJourney.App
             {
                 CurrentJourney = null;
             }
-            Storage.DeleteJourney2(jny);  
+            Storage.DeleteJourney(jny);  
 
             _journeys.Remove(jny);
         }

@@ -418,15 +418,13 @@ namespace MyJourney.Camera
             var imageName = string.Format("{0:yyyyMMddHHmmss}.jpg", DateTime.Now);
 
             // After the image is captured notify the Media Library it changed so it appers in the Pictures Hub
-            string filename = imageName;
             e.ImageStream.Position = 0;
 
-            MediaLibrary library = null;
-            Picture pic = null;
+            Picture pic;
 
-            using (library = new MediaLibrary())
+            using (MediaLibrary library = new MediaLibrary())
             {
-                pic = library.SavePictureToCameraRoll(filename, e.ImageStream);
+                pic = library.SavePictureToCameraRoll(imageName, e.ImageStream);
             }
             e.ImageStream.Close();
 

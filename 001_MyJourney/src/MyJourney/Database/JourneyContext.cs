@@ -82,7 +82,7 @@ namespace MyJourney.App.Database
             this.SubmitChanges();
         }
 
-        public void DeleteJourney2(Journey jny)
+        public void DeleteJourney(Journey jny)
         {
             foreach (var wp in jny.WayPoints)
             {

@@ -275,10 +275,7 @@ namespace MyJourney.App
         private void OnDataLoaded()
         {
             progressOverlay.Visibility = Visibility.Collapsed;
-            var toolbar = Resources["appBarIdle"] as ApplicationBar;
-            IApplicationBar bar = toolbar as IApplicationBar;
-            this.ApplicationBar = bar as IApplicationBar;
-            this.ApplicationBar = bar as IApplicationBar;
+            ApplicationBar = Resources["appBarIdle"] as ApplicationBar;
         }
 
         /// <summary>

@@ -76,7 +76,7 @@ namespace MyJourney.App
             }
             if (newObj != null)
             {
-                Control ctForNewSelection = ItemContainerGenerator.ContainerFromItem(newObj) as Control; ;
+                Control ctForNewSelection = ItemContainerGenerator.ContainerFromItem(newObj) as Control;
                 if (ctForNewSelection != null)
                 {
                     SetItemUISelectionStatu(ctForNewSelection, true);
